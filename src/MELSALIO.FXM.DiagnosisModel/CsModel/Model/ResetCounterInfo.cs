@@ -1,0 +1,14 @@
+using System;
+
+namespace MELSALIO.FXM.DiagnosisModel.Model
+{
+    public class ResetCounterInfo
+    {
+        public String CouterId { get; set; }
+        public UInt16 ClassCode { get; set; }
+        public UInt16 AttributeId { get; set; }
+        public Boolean IsDynamic { get; set; }
+        
+    }
+
+}
