@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MmSoftware.DtmManager.Parameters;
-using MmSoftware.DtmManager.StandardParameters;
 using Schneider.CIPLibrary.Communication.Cip;
 using Schneider.CIPLibrary.Communication.Cip.CipModeling.CipAttributeTypes;
 using Schneider.CIPLibrary.Communication.Cip.CipModeling.CipAttributeTypes.CipElementaryAttributeTypes;

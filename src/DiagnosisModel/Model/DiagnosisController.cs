@@ -1,7 +1,6 @@
 namespace MELSALIO.FXM.DiagnosisModel
 {
     using Interop.Interfaces;
-    using Interop.Datatypes;
     using Interop.Configuration;
     using UIConnector;
     using CipCommunication;
@@ -66,7 +65,7 @@ namespace MELSALIO.FXM.DiagnosisModel
 
         public string GetSpecificCommonDiagnosisData(string parameterIds)
         {
-            return "";
+            return _connectorProxy.GetSpecificCommonDiagnosisData(parameterIds);
         }
 
         public string GetSpecificLedViewData(string parameterIds)

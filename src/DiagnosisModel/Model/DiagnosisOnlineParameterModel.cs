@@ -8,7 +8,7 @@ namespace MELSALIO.FXM.DiagnosisModel
     using MmSoftware.DtmManager.Parameter.Groups;
     using MmSoftware.DtmManager.Parameter.Interfaces.Base;
     using MmSoftware.DtmManager.Parameter.Types;
-    using Zallanex.CIPLibrary.Communication.Cip.CipOnlineParameter;
+    using Schneider.CIPLibrary.Communication.Cip.CipOnlineParameter;
     using MmSoftware.DtmManager.Utilities;
     using Model;
 

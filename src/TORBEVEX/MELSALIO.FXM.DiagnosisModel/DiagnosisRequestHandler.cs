@@ -3,18 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Fdt.Communication.Cip;
 using Fdt.Cip;
-using MmSoftware.DtmManager.InstanceSupport;
 using MmSoftware.DtmManager.Parameter.Groups;
-using Zallanex.CIPLibrary.Communication;
-using Zallanex.CIPLibrary.Communication.Cip.CipOnlineParameter;
-using Zallanex.CIPLibrary.Communication.Cip.EipBusMapping;
+using Schneider.CIPLibrary.Communication;
+using Schneider.CIPLibrary.Communication.Cip.CipOnlineParameter;
+using Schneider.CIPLibrary.Communication.Cip.EipBusMapping;
 using MELSALIO.FXM.CipCommunication;
 using MELSALIO.FXM.DiagnosisModel.Model;
 using MELSALIO.FXM.DiagnosisModel.Utility;
 using MELSALIO.FXM.Exceptions;
-using MELSALIO.FXM.Interop.Exceptions;
 using MELSALIO.FXM.Interop.Interfaces;
-using MELSALIO.FXM.Interop.Model;
 
 namespace MELSALIO.FXM.DiagnosisModel
 {

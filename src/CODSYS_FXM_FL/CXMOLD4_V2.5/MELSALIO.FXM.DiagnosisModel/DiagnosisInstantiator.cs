@@ -25,9 +25,9 @@ namespace MELSALIO.FXM.DiagnosisModel
     {
         private const ushort CipClassCode = 0x0301;
 
-        private const string DiagnosisParameterXmlFilePath = @"config\SECXMDiagnosisParameters.xml";
-        private const string DiagnosisCipObjectsXmlFilePath = @"config\SECXMDiagnosisCipObjects.xml";
-        private const string DiagnosisResetCountersXmlFilePath = @"config\SECXMDiagnosisResetCounters.xml";
+        private const string DiagnosisParameterXmlFilePath = @"config/SECXMDiagnosisParameters.xml";
+        private const string DiagnosisCipObjectsXmlFilePath = @"config/SECXMDiagnosisCipObjects.xml";
+        private const string DiagnosisResetCountersXmlFilePath = @"config/SECXMDiagnosisResetCounters.xml";
 
         private readonly DiagnosisBusMappingModel _busMappingModel;
         private readonly DiagnosisOnlineParameterModel _parameterModel;

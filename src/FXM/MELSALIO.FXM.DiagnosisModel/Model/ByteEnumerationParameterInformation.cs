@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MmSoftware.DtmManager.Globalization;
-using MmSoftware.DtmManager.InstanceSupport;
 
 namespace MELSALIO.FXM.DiagnosisModel.Model
 {

@@ -1,5 +1,4 @@
 using MmSoftware.DtmManager.Globalization;
-using MmSoftware.DtmManager.StandardParameters;
 
 namespace MELSALIO.FXM.DiagnosisModel.Model
 {

@@ -1,10 +1,7 @@
 using MmSoftware.DtmManager.Globalization;
 using MmSoftware.DtmManager.Parameter.Groups;
-using MmSoftware.DtmManager.StandardParameters;
 using MELSALIO.FXM.Exceptions;
-using MELSALIO.FXM.Interop.Exceptions;
 using MELSALIO.FXM.Interop.Interfaces;
-using MELSALIO.FXM.Interop.Model;
 using MELSALIO.FXM.UtilityLib;
 using System;
 using System.Xml.Schema;

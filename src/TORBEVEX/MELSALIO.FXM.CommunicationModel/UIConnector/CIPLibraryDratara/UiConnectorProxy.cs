@@ -1,22 +1,18 @@
 using MmSoftware.DtmManager.Globalization;
-using MmSoftware.DtmManager.InstanceSupport;
-using MmSoftware.DtmManager.Languages;
 using MmSoftware.DtmManager.Parameter;
 using MmSoftware.DtmManager.Parameter.Groups;
-using Zallanex.CIPLibrary.Communication;
-using Zallanex.CIPLibrary.Communication.Cip.CipOnlineParameter;
-using Zallanex.CIPLibrary.Communication.Cip.EipBusMapping;
+using Schneider.CIPLibrary.Communication;
+using Schneider.CIPLibrary.Communication.Cip.CipOnlineParameter;
+using Schneider.CIPLibrary.Communication.Cip.EipBusMapping;
 using MELSALIO.FXM.CipCommunication;
 using MELSALIO.FXM.Exceptions;
 using MELSALIO.FXM.Interop.Interfaces;
-using MELSALIO.FXM.Interop.Model;
 using MELSALIO.FXM.UtilityLib;
 using System.Threading;
 using MELSALIO.FXM.DiagnosisModel;
 using MELSALIO.FXM.DiagnosisModel.Model;
 using Fdt.Communication.Cip;
 using Fdt.Cip;
-using Fdt.Cip.ObjectLibrary;
 using MELSALIO.FXM.DiagnosisModel.Utility;
 
 
