@@ -36,6 +36,7 @@ namespace MELSALIO.FXM.CipCommunication
             Action<ParameterAccessResult, object> callback, object callbackObject)
         {
             var result = ParameterAccessResult.Success;
+            var replies = new Dictionary<Tuple<ServiceCodes, ushort, ushort, ushort>, byte[]>();
             foreach (var parameterId in parameterIds.ToList())
             {
                 var parameter = parameterModel.ParameterAccess.GetParameter(parameterId);
@@ -46,7 +47,7 @@ namespace MELSALIO.FXM.CipCommunication
                     continue;
                 }
 
-                var data = parameterMapping.AttributeMappings.SelectMany(ReadAttribute).ToArray();
+                var data = parameterMapping.AttributeMappings.SelectMany(mapping => ReadAttribute(mapping, replies)).ToArray();
                 parameter.SetProperty(PropertySpec.Value, parameterMapping.ConvertToValue(data));
                 ((IOnlineProperties)parameter).IsInsecure = false;
             }
@@ -59,9 +60,10 @@ namespace MELSALIO.FXM.CipCommunication
         }
 
         /// <summary>
-        /// Reads an attribute with the first service its mapping lists, then cuts the reply to the mapped bits
+        /// Reads an attribute with the first service its mapping lists, then cuts the reply to the mapped bits.
+        /// A request already answered in this read is not sent again.
         /// </summary>
-        private byte[] ReadAttribute(CipAttributeMapping attributeMapping)
+        private byte[] ReadAttribute(CipAttributeMapping attributeMapping, Dictionary<Tuple<ServiceCodes, ushort, ushort, ushort>, byte[]> replies)
         {
             var service = attributeMapping.CipGetServices.First();
             var objectId = attributeMapping.Address.OId;
@@ -70,7 +72,13 @@ namespace MELSALIO.FXM.CipCommunication
                 ? new ObjectId(objectId.Class, objectId.Instance)
                 : new ObjectId(objectId.Class, objectId.Instance, attributeMapping.AttributeId));
 
-            var data = Send(new CipTransactionRequest(Guid.NewGuid().ToString(), (byte)service, address));
+            var key = Tuple.Create(service, address.OId.Class, address.OId.Instance, address.OId.Attribute);
+            byte[] data;
+            if (!replies.TryGetValue(key, out data))
+            {
+                data = Send(new CipTransactionRequest(Guid.NewGuid().ToString(), (byte)service, address));
+                replies[key] = data;
+            }
             if (getAll)
             {
                 data = CutAttribute(data, attributeMapping);
