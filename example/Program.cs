@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DeviceStandIn;
 using MELSALIO.FXM.CipCommunication;
 using MELSALIO.FXM.DiagnosisModel;
@@ -36,9 +37,13 @@ while ((line = Console.ReadLine()) != null)
         var result = method.Invoke(controller, arguments.ToArray());
         Console.WriteLine(method.ReturnType == typeof(void) ? "done: " + words[0] : result);
     }
-    catch (FormatException)
+    catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
     {
         Console.WriteLine("cannot call: " + line);
+    }
+    catch (TargetInvocationException e)
+    {
+        Console.WriteLine("failed: " + line + ": " + e.InnerException.Message);
     }
 }
 

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using Xunit;
@@ -162,6 +165,29 @@ namespace MELSALIO.FXM.DiagnosisModel.Tests
             var devices = XElement.Parse(diagnosis.Controller.GetFxmSlaveListData()).Descendants("Device").ToList();
             Assert.Equal(new[] { "7", "7", "7", "7", "0" }, devices.Take(5).Select(device => (string)device.Attribute("state")));
             Assert.Equal("", (string)devices[2].Attribute("tooltip"));
+        }
+
+        [Fact]
+        public void Example_ReportsACommandItCannotCallAndReadsOn()
+        {
+            var output = new StringWriter();
+            var standardInput = Console.In;
+            var standardOutput = Console.Out;
+            Console.SetIn(new StringReader("TriggerAction view param 99999999999\nGetLedViewData\n"));
+            Console.SetOut(output);
+            try
+            {
+                Assembly.Load("Example").EntryPoint.Invoke(null, new object[] { new[] { "device.txt", "Regular" } });
+            }
+            finally
+            {
+                Console.SetIn(standardInput);
+                Console.SetOut(standardOutput);
+            }
+
+            var lines = output.ToString().Split(Environment.NewLine);
+            Assert.Equal("cannot call: TriggerAction view param 99999999999", lines[0]);
+            Assert.StartsWith("<ViewData>", lines[1]);
         }
     }
 }

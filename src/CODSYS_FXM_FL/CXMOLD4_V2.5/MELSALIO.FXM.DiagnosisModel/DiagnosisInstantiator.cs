@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -544,14 +545,14 @@ namespace MELSALIO.FXM.DiagnosisModel
                     parameter = _parameterModel.AddULongParameter(id, labelResourceKey, ulong.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
                     break;
                 case "SINGLE": 
-                    parameter = _parameterModel.AddFloatParameter(id, labelResourceKey, float.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
+                    parameter = _parameterModel.AddFloatParameter(id, labelResourceKey, float.Parse(defaultValue, CultureInfo.InvariantCulture), unitResourceKey, editable, readable, writable, insecure, isDynamic);
                     break;
                 case "PERCENT_UINT":
-                    parameter = _parameterModel.AddFloatParameter(id, labelResourceKey, float.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
+                    parameter = _parameterModel.AddFloatParameter(id, labelResourceKey, float.Parse(defaultValue, CultureInfo.InvariantCulture), unitResourceKey, editable, readable, writable, insecure, isDynamic);
                     parameter.SetProperty(PropertySpec.Format, "{0:0.00}");
                     break;
                 case "DOUBLE":
-                    parameter = _parameterModel.AddDoubleParameter(id, labelResourceKey, double.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
+                    parameter = _parameterModel.AddDoubleParameter(id, labelResourceKey, double.Parse(defaultValue, CultureInfo.InvariantCulture), unitResourceKey, editable, readable, writable, insecure, isDynamic);
                     break;
             }
 
