@@ -17,25 +17,25 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
         {
             var userRoleProvider = new ConfigurationModel.Utilities.UserRoleProvider(dtmInfoProvider);
 
-            var l = new LayoutDescriptionBuilder();
+            var layoutBuilder = new LayoutDescriptionBuilder();
 
             // get navigation and application area
-            l.BeginNavigationArea(true);
-            l.AddNavigationAreaEntry("Diagnosis", "0");
+            layoutBuilder.BeginNavigationArea(true);
+            layoutBuilder.AddNavigationAreaEntry("Diagnosis", "0");
 
-            l.BeginApplicationArea();
+            layoutBuilder.BeginApplicationArea();
 
             // create tabbed area
-            var t = l.BeginTabbedContainer("0", languageSupport.GetNlsString("DIAGNOSIS"));
-            t.HelpContextId = HelpContexts.IdCount2.ToString(CultureInfo.InvariantCulture);
-            t.DisplayTabImage = false;
+            var tabbedContainer = layoutBuilder.BeginTabbedContainer("0", languageSupport.GetNlsString("DIAGNOSIS"));
+            tabbedContainer.HelpContextId = HelpContexts.IdCount2.ToString(CultureInfo.InvariantCulture);
+            tabbedContainer.DisplayTabImage = false;
             //create groups
-            var group1 = l.AddGenericView(ref t, "CXM_Status", languageSupport.GetNlsString("DIAGNOSIS_UI_CXM_STATUS"));
-            group1.HelpContextId = HelpContexts.IdCount3.ToString(CultureInfo.InvariantCulture);
+            var cxmStatusView = layoutBuilder.AddGenericView(ref tabbedContainer, "CXM_Status", languageSupport.GetNlsString("DIAGNOSIS_UI_CXM_STATUS"));
+            cxmStatusView.HelpContextId = HelpContexts.IdCount3.ToString(CultureInfo.InvariantCulture);
             //add parameters
-            l.AddFdtCaptionControl(ref group1, languageSupport.GetNlsString("CXM_STATUS_GROUP"), "StateGroup", 10, 10);
-            var fxmopstate = l.AddFdtComboBoxControl(ref group1, languageSupport.GetNlsString("CXM_MODULE_STATUS"), "FxmOpState", 30, 40);
-            fxmopstate.ChoiceCollection = new ChoiceCollectionInfo()
+            layoutBuilder.AddFdtCaptionControl(ref cxmStatusView, languageSupport.GetNlsString("CXM_STATUS_GROUP"), "StateGroup", 10, 10);
+            var opStateComboBox = layoutBuilder.AddFdtComboBoxControl(ref cxmStatusView, languageSupport.GetNlsString("CXM_MODULE_STATUS"), "FxmOpState", 30, 40);
+            opStateComboBox.ChoiceCollection = new ChoiceCollectionInfo()
             {
                 Choices = new List<ChoiceInfo>()
                 {
@@ -71,8 +71,8 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     },
                 },
             };
-            var fxmfbmostate = l.AddFdtComboBoxControl(ref group1, languageSupport.GetNlsString("CANOPEN_BUS_STATUS"), "FxmFBState", 30, 70);
-            fxmfbmostate.ChoiceCollection = new ChoiceCollectionInfo()
+            var fbStateComboBox = layoutBuilder.AddFdtComboBoxControl(ref cxmStatusView, languageSupport.GetNlsString("CANOPEN_BUS_STATUS"), "FxmFBState", 30, 70);
+            fbStateComboBox.ChoiceCollection = new ChoiceCollectionInfo()
             {
                 Choices = new List<ChoiceInfo>()
                 {
@@ -113,8 +113,8 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     },
                 },
             };
-            var fxmfbmohealth = l.AddFdtComboBoxControl(ref group1, languageSupport.GetNlsString("CANOPEN_HEALTH"), "FxmFBHealth", 30, 100);
-            fxmfbmohealth.ChoiceCollection = new ChoiceCollectionInfo()
+            var fbHealthComboBox = layoutBuilder.AddFdtComboBoxControl(ref cxmStatusView, languageSupport.GetNlsString("CANOPEN_HEALTH"), "FxmFBHealth", 30, 100);
+            fbHealthComboBox.ChoiceCollection = new ChoiceCollectionInfo()
             {
                 Choices = new List<ChoiceInfo>()
                 {
@@ -145,9 +145,9 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     },
                 },
             };
-            var group2 = l.AddGenericView(ref t, "FXM_Slave_LiveList", languageSupport.GetNlsString("DIAGNOSIS_UI_SLAVE_LIVE_LIST"));
-            group2.HelpContextId = HelpContexts.IdCount7.ToString(CultureInfo.InvariantCulture);
-            l.AddSeSlaveListDataGridView(ref group2, "", "SlaveList_DataGridView", 5, 5);
+            var slaveLiveListView = layoutBuilder.AddGenericView(ref tabbedContainer, "FXM_Slave_LiveList", languageSupport.GetNlsString("DIAGNOSIS_UI_SLAVE_LIVE_LIST"));
+            slaveLiveListView.HelpContextId = HelpContexts.IdCount7.ToString(CultureInfo.InvariantCulture);
+            layoutBuilder.AddSeSlaveListDataGridView(ref slaveLiveListView, "", "SlaveList_DataGridView", 5, 5);
             SlaveLifeListLegend legend = new SlaveLifeListLegend() {
                 LegendTitle = languageSupport.GetNlsString("SLAVELIST_LEGEND_TITLE"),
                 WhiteText = languageSupport.GetNlsString("SLAVELIST_LEGEND_TEXT_LED_OFF"),
@@ -160,20 +160,20 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                 OrangeWhiteText = languageSupport.GetNlsString("SLAVELIST_LEGEND_TEXT_Configued")
             };
             var xmlLegend = FxmXmlSerializer.Serialize(legend);
-            l.AddSeSlaveListLegendControl(ref group2, "", "CXM_Slave_List_Legend", 475, 5, xmlLegend);
+            layoutBuilder.AddSeSlaveListLegendControl(ref slaveLiveListView, "", "CXM_Slave_List_Legend", 475, 5, xmlLegend);
             // Expert Diagnostic Tab
-            var group3 = l.AddGenericView(ref t, "CXM_Expert_Diagnostic", languageSupport.GetNlsString("DIAGNOSIS_UI_CXM_EXPERT_DIAGNOSITIC"));
-            group3.HelpContextId = HelpContexts.IdCount8.ToString(CultureInfo.InvariantCulture);
+            var expertDiagnosticView = layoutBuilder.AddGenericView(ref tabbedContainer, "CXM_Expert_Diagnostic", languageSupport.GetNlsString("DIAGNOSIS_UI_CXM_EXPERT_DIAGNOSITIC"));
+            expertDiagnosticView.HelpContextId = HelpContexts.IdCount8.ToString(CultureInfo.InvariantCulture);
 
-            l.AddSeDiagnosisPropertyGrid(ref group3, "", "CommonDiagnosis_PropertyGrid", 5, 5);
+            layoutBuilder.AddSeDiagnosisPropertyGrid(ref expertDiagnosticView, "", "CommonDiagnosis_PropertyGrid", 5, 5);
             // Reset Button
-            var restButton = l.AddFdtButtonControl(ref group3, languageSupport.GetNlsString("DIAGNOSIS_UI_RESET"),
+            var resetButton = layoutBuilder.AddFdtButtonControl(ref expertDiagnosticView, languageSupport.GetNlsString("DIAGNOSIS_UI_RESET"),
                 "Reset_Button", (int)UiAction.Action3, "", 770, 5);
 
-            var userrole = userRoleProvider.GetUserRole();
-            var valid = userrole == UserRole.Experienced || userrole == UserRole.Regular || userrole == UserRole.Service;
-            restButton.Enabled = valid;
-            return l.ToString();
+            var userRole = userRoleProvider.GetUserRole();
+            var valid = userRole == UserRole.Experienced || userRole == UserRole.Regular || userRole == UserRole.Service;
+            resetButton.Enabled = valid;
+            return layoutBuilder.ToString();
         }
     }
 }
