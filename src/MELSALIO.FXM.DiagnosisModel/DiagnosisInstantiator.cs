@@ -66,7 +66,7 @@ namespace MELSALIO.FXM.DiagnosisModel
             {
                 LoadCipObjectsFromXmlFile();
                 LoadResetCountersFromXmlFile();
-                LoadParameterAndBusMappingInfomationFromXmlFile();
+                LoadParameterAndBusMappingInformationFromXmlFile();
                 SetupFxmStatusParameters();
                 SetupFxmSlaveLivelistParameters();
                 SetupLedViewBusMapping();
@@ -93,13 +93,13 @@ namespace MELSALIO.FXM.DiagnosisModel
                 var classCode = Convert.ToUInt16(counterNode.Attributes["classCode"].InnerText, 16);
                 var attributeId = Convert.ToUInt16(counterNode.Attributes["attributeId"].InnerText, 16);
                 var dynamic = bool.Parse(counterNode.Attributes["dynamic"].InnerText);
-                var resetCounterInfo = new ResetCounterInfo() {CouterId = counterId, ClassCode = classCode, AttributeId = attributeId, IsDynamic = dynamic};
+                var resetCounterInfo = new ResetCounterInfo() {CounterId = counterId, ClassCode = classCode, AttributeId = attributeId, IsDynamic = dynamic};
 
                 _resetCounterInfos.Add(resetCounterInfo);
             }
         }
 
-        private void LoadParameterAndBusMappingInfomationFromXmlFile()
+        private void LoadParameterAndBusMappingInformationFromXmlFile()
         {
             try
             {
@@ -153,7 +153,7 @@ namespace MELSALIO.FXM.DiagnosisModel
         private void AddDynamicParameterAndBusMapping(DynamicParameterGroup dynamicParameterGroup, ushort instanceCount)
         {
             IParameterGroup parentParameterGroup = dynamicParameterGroup.ParentGroup.GroupAccess.CreateGroup(dynamicParameterGroup.GroupGuid.ToString());
-            parentParameterGroup.Label = dynamicParameterGroup.LabelSourceKey;
+            parentParameterGroup.Label = dynamicParameterGroup.LabelResourceKey;
             for (ushort i = 1; i <= instanceCount; i++)
             {
                 foreach (var dynamicParameterInfo in dynamicParameterGroup.GetParameterList())
@@ -208,7 +208,7 @@ namespace MELSALIO.FXM.DiagnosisModel
             {
                 DependencyInstanceCountId = dependencyInstanceCountId,
                 ParentGroup = parentGroup,
-                LabelSourceKey = captionResourceToken,
+                LabelResourceKey = captionResourceToken,
                 OldInstanceCount = 0,
                 ClassCode = classCode
             };
@@ -289,11 +289,11 @@ namespace MELSALIO.FXM.DiagnosisModel
                                           .Select(serviceNode => _serviceCodesDictionary[serviceNode.Attributes["name"].InnerText]));
                 }
 
-                var cipatype = attributeInstanceId == 0 ? CipAttributeType.ClassAttribute : CipAttributeType.InstanceAttribute;
+                var cipAttributeType = attributeInstanceId == 0 ? CipAttributeType.ClassAttribute : CipAttributeType.InstanceAttribute;
                 var cipAttributeMapping = new CipAttributeMapping(
                         attributeId
                         , _cipObjects[attributeClassCode]
-                        , cipatype
+                        , cipAttributeType
                         , new ObjectAddress(new ObjectId(attributeClassCode, attributeInstanceId))
                         , cipAttributeGetServices
                         , cipAttributeSetServices

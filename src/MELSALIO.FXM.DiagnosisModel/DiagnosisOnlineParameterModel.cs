@@ -97,13 +97,13 @@ namespace MELSALIO.FXM.DiagnosisModel
         /// <returns>A list with all common diagnosis parameter ids</returns>
         public List<string> GetAllCommonDiagnosisParameterIds()
         {
-            var goods = new List<string>();
+            var parameterIds = new List<string>();
             var groups = CommonDiagnosisGroup.GroupAccess.GetRootGroups();
             foreach (var group in groups)
             {
-                goods.AddRange(group.ParameterIds);
+                parameterIds.AddRange(group.ParameterIds);
             }
-            return goods;
+            return parameterIds;
         }
 
         /// <summary>

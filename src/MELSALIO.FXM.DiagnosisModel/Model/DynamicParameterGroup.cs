@@ -10,7 +10,7 @@ namespace MELSALIO.FXM.DiagnosisModel.Model
         private readonly List<DynamicParameterInfo> _dynamicParameterList;
         public IParameterGroup ParentGroup { get; set; }
         public string DependencyInstanceCountId { get; set; }
-        public ResourceToken LabelSourceKey { get; set; }
+        public ResourceToken LabelResourceKey { get; set; }
 
         public Guid GroupGuid { get; set; }
         public UInt16 OldInstanceCount { get; set; }

@@ -4,7 +4,7 @@ namespace MELSALIO.FXM.DiagnosisModel.Model
 {
     public class ResetCounterInfo
     {
-        public String CouterId { get; set; }
+        public String CounterId { get; set; }
         public UInt16 ClassCode { get; set; }
         public UInt16 AttributeId { get; set; }
         public Boolean IsDynamic { get; set; }

@@ -47,11 +47,11 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
 
                 var parameterModelCore = _diagnosisParameterModel.ParameterAccess;
 
-                var slavListData1Parameter = parameterModelCore.GetParameter("Fxm Slave ProgList 1");
-                var slavListData1 = slavListData1Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
-                var slavListData2Parameter = parameterModelCore.GetParameter("Fxm Slave ProgList 2");
-                var slavListData2 = slavListData2Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
-                BitArray configuredDeviceBitArray = BitOperation.GetSlaveLivelistData(slavListData1, slavListData2);
+                var progListData1Parameter = parameterModelCore.GetParameter("Fxm Slave ProgList 1");
+                var progListData1 = progListData1Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
+                var progListData2Parameter = parameterModelCore.GetParameter("Fxm Slave ProgList 2");
+                var progListData2 = progListData2Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
+                BitArray configuredDeviceBitArray = BitOperation.GetSlaveLivelistData(progListData1, progListData2);
 
                 var liveListData1Parameter = parameterModelCore.GetParameter("Fxm Slave LiveList 1");
                 var liveListData1 = liveListData1Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
@@ -71,7 +71,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                 var waitListData2 = waitListData2Parameter.GetProperty<UInt64>((ushort)PropertyKeyEnum.Value);
                 BitArray suppressedDevicesBitArray = BitOperation.GetSlaveLivelistData(waitListData1, waitListData2);
 
-                var insecure = ((IOnlineProperties)slavListData1Parameter).IsInsecure || ((IOnlineProperties)slavListData2Parameter).IsInsecure ||
+                var insecure = ((IOnlineProperties)progListData1Parameter).IsInsecure || ((IOnlineProperties)progListData2Parameter).IsInsecure ||
                                ((IOnlineProperties)liveListData1Parameter).IsInsecure || ((IOnlineProperties)liveListData2Parameter).IsInsecure ||
                                ((IOnlineProperties)diagListData1Parameter).IsInsecure || ((IOnlineProperties)diagListData2Parameter).IsInsecure ||
                                ((IOnlineProperties)waitListData1Parameter).IsInsecure || ((IOnlineProperties)waitListData2Parameter).IsInsecure;

@@ -24,7 +24,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
         private const int ClearInstanceStateEvent = 119;
         private const int InvalidParametersEvent = 120;
 
-        private readonly CommonDiagnosisUiConnector _commonDiagnosisUiConnection;
+        private readonly CommonDiagnosisUiConnector _commonDiagnosisUiConnector;
         private readonly LedViewUiConnector _ledViewUiConnector;
         private readonly FxmSlaveListUiConnector _fxmSlaveListUiConnector;
         private readonly DiagnosisRequestHandler _diagnosisRequestHandler;
@@ -42,7 +42,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
             ILanguageSupport languageSupport, IUiUpdateService updateUiService, CipCommunicationHandler cipCommunicationHandler,
             DiagnosisInstantiator diagnosisInstantiator, IDtmInfoProvider dtmInfoProvider, IConfigurationDataProvider configurationDataProvider, IUnityEventLogger unityEventLogger)
         {
-            _commonDiagnosisUiConnection = new CommonDiagnosisUiConnector(parameterModel, languageSupport, configurationDataProvider);
+            _commonDiagnosisUiConnector = new CommonDiagnosisUiConnector(parameterModel, languageSupport, configurationDataProvider);
             _ledViewUiConnector = new LedViewUiConnector(parameterModel, languageSupport);
             _fxmSlaveListUiConnector = new FxmSlaveListUiConnector(parameterModel, languageSupport);
             _dtmInfoProvider = dtmInfoProvider;
@@ -56,12 +56,12 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
 
         public string GetCommonDiagnosisData()
         {
-            return _commonDiagnosisUiConnection.GetEntireParametersXml();
+            return _commonDiagnosisUiConnector.GetEntireParametersXml();
         }
 
         public string GetSpecificCommonDiagnosisData(string parameterIds)
         {
-            return _commonDiagnosisUiConnection.GetSpecificParametersXml(parameterIds);
+            return _commonDiagnosisUiConnector.GetSpecificParametersXml(parameterIds);
         }
 
 
