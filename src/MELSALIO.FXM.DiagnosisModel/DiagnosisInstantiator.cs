@@ -89,7 +89,7 @@ namespace MELSALIO.FXM.DiagnosisModel
             var objectsNode = doc.SelectSingleNode("/Diagnosis/ResetCounters");
             foreach (XmlNode counterNode in objectsNode.ChildNodes)
             {
-                var counterId = Convert.ToString(counterNode.Attributes["id"].InnerText);
+                var counterId = counterNode.Attributes["id"].InnerText;
                 var classCode = Convert.ToUInt16(counterNode.Attributes["classCode"].InnerText, 16);
                 var attributeId = Convert.ToUInt16(counterNode.Attributes["attributeId"].InnerText, 16);
                 var dynamic = bool.Parse(counterNode.Attributes["dynamic"].InnerText);
@@ -171,8 +171,8 @@ namespace MELSALIO.FXM.DiagnosisModel
                             , cipAttributeMapping.GetCipObject()
                             , cipAttributeMapping.AttributeType
                             , new ObjectAddress(new ObjectId(cipAttributeMapping.Address.OId.Class, i))
-                            , cipAttributeMapping.CipGetServices as IList<ServiceCodes>
-                            , cipAttributeMapping.CipSetServices as IList<ServiceCodes>
+                            , cipAttributeMapping.CipGetServices
+                            , cipAttributeMapping.CipSetServices
                             , cipAttributeMapping.BitPosition
                             , cipAttributeMapping.BitLength);
                         dynamicAttributeMappings.Add(cipAttributeMap);
@@ -265,7 +265,7 @@ namespace MELSALIO.FXM.DiagnosisModel
             foreach (XmlNode cipAttributeMappingNode in busMappingNode.FirstChild.ChildNodes)
             {
                 ushort attributeClassCode = Convert.ToUInt16(cipAttributeMappingNode.Attributes["classCode"].InnerText, 16);
-                ushort attributeInstanceId = (ushort)100;
+                ushort attributeInstanceId = 100;
                 if (!isDynamic) { attributeInstanceId = Convert.ToUInt16(cipAttributeMappingNode.Attributes["instanceId"].InnerText, 16); }
                 ushort attributeId = Convert.ToUInt16(cipAttributeMappingNode.Attributes["attributeId"].InnerText, 16);
                 int cipAttributeBitPosition = int.Parse(cipAttributeMappingNode.Attributes["bitPosition"].InnerText);
@@ -527,9 +527,8 @@ namespace MELSALIO.FXM.DiagnosisModel
                 case "USINT":
                 case "BYTEENUM":
                 case "BITENUM":
-                    var ret = _parameterModel.AddByteParameter(id, labelResourceKey, byte.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
-                    ret.Description = new ResourceToken(parameterType);  // Use description property to hold parameter type information.
-                    parameter = ret;
+                    parameter = _parameterModel.AddByteParameter(id, labelResourceKey, byte.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);
+                    parameter.Description = new ResourceToken(parameterType);  // Use description property to hold parameter type information.
                     break;
                 case "UINT":
                     parameter = _parameterModel.AddUShortParameter(id, labelResourceKey, ushort.Parse(defaultValue), unitResourceKey, editable, readable, writable, insecure, isDynamic);

@@ -56,8 +56,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     FxmExceptionHandler.LogException(fxmException);
                 }
 
-                var xmlString = BuildViewData(xmlDocument.OuterXml, "CommonDiagnosis_PropertyGrid");
-                return xmlString;
+                return BuildViewData(xmlDocument.OuterXml, "CommonDiagnosis_PropertyGrid");
             }
             catch (Exception exception)
             {
@@ -88,8 +87,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     FxmExceptionHandler.LogException(fxmException);
                 }
 
-                var xmlString = BuildViewData(xmlDocument.OuterXml, "CommonDiagnosis_PropertyGrid");
-                return xmlString;
+                return BuildViewData(xmlDocument.OuterXml, "CommonDiagnosis_PropertyGrid");
             }
             catch (Exception exception)
             {

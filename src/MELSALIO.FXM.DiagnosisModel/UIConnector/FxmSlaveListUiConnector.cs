@@ -141,12 +141,8 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
                     if (xmlRootElement != null) xmlRootElement.AppendChild(deviceElement);
                 }
 
-                var xmlData = xmlDocument.OuterXml;
-
                 var viewDataBuilder = new ViewDataBuilder(_languageSupport);
-                var diagnosisFileUpgradeDataXml = viewDataBuilder.GetViewData("SlaveList_DataGridView", xmlData, true, false, null, null);
-
-                return diagnosisFileUpgradeDataXml;
+                return viewDataBuilder.GetViewData("SlaveList_DataGridView", xmlDocument.OuterXml, true, false, null, null);
             }
             catch (Exception exception)
             {

@@ -25,9 +25,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
             {
                 var stateGroup = _diagnosisParameterModel.GroupAccess.GetGroup(GroupId.StateGroup);
                 var viewDataBuilder = new ViewDataBuilder(_languageSupport);
-                var viewData = viewDataBuilder.GetViewData(stateGroup.ParameterAccess.AllParameters, true);
-
-                return viewData;
+                return viewDataBuilder.GetViewData(stateGroup.ParameterAccess.AllParameters, true);
             }
             catch (Exception ex)
             {

@@ -132,8 +132,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
         {
             var viewDataBuilder = new ViewDataBuilder(LanguageSupport);
 
-            var diagnosisFileUpgradeDataXml = viewDataBuilder.GetViewData(controlTag, parameterData, true, false, null, null);
-            return diagnosisFileUpgradeDataXml;
+            return viewDataBuilder.GetViewData(controlTag, parameterData, true, false, null, null);
         }
 
         #endregion Methods
