@@ -98,8 +98,7 @@ namespace MELSALIO.FXM.DiagnosisModel.UIConnector
             }
 
             ResourceToken captionResourceToken = ParameterModel.ByteEnumerationParametersInformation[parameterId].GetCaptionResourceToken((Byte)parameterValue);
-            parameterValue = LanguageSupport.GetNlsString(captionResourceToken.Token);
-            return parameterValue;
+            return LanguageSupport.GetNlsString(captionResourceToken.Token);
         }
 
         private void AddBitEnumParameterData(XmlDocument xmlDocument, XmlElement parentElement, string parameterId,

@@ -16,14 +16,10 @@ namespace MELSALIO.FXM.DiagnosisModel.Utility
             byte[] values = BitConverter.GetBytes(value);
             foreach (var item in values)
             {
-                byte value1 = (byte)(item & 0x03);
-                fxmLedData.Add(value1);
-                byte value2 = (byte)((item & 0x0C) >> 2);
-                fxmLedData.Add(value2);
-                byte value3 = (byte)((item & 0x30) >> 4);
-                fxmLedData.Add(value3);
-                byte value4 = (byte)((item & 0xC0) >> 6);
-                fxmLedData.Add(value4);
+                fxmLedData.Add((byte)(item & 0x03));
+                fxmLedData.Add((byte)((item & 0x0C) >> 2));
+                fxmLedData.Add((byte)((item & 0x30) >> 4));
+                fxmLedData.Add((byte)((item & 0xC0) >> 6));
             }
             return fxmLedData;
         }
@@ -32,8 +28,7 @@ namespace MELSALIO.FXM.DiagnosisModel.Utility
             List<byte> fxmSlaveLiveList = new List<byte>();
             fxmSlaveLiveList.AddRange(BitConverter.GetBytes(value1));
             fxmSlaveLiveList.AddRange(BitConverter.GetBytes(value2));
-            BitArray fxmSlaveBitData = new BitArray(fxmSlaveLiveList.ToArray());
-            return fxmSlaveBitData;
+            return new BitArray(fxmSlaveLiveList.ToArray());
         }
         #endregion
     }
